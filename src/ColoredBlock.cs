@@ -232,7 +232,7 @@ namespace Spalva
                     if (Room.backgroundColor.Equals(color))
                     {
                         col = color;
-                        col.A = shadowAlphaChannel;
+                        col.A = (byte)shadowAlphaChannel;
                         // The shadow is moved 0.25 shallower so it sorts apart from other sprites
                         // at the block's usual depth.
                         l -= 0.25f;

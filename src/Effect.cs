@@ -1,11 +1,5 @@
 namespace Spalva
 {
-    public interface IEffect 
-    {
-        bool OneTime { get; set; }
-        void Invoke();
-    }
-
     /// <summary>
     /// Binds a parameter to a delegate. Invoke passes the stored parameter instance, so every call
     /// sees the same object.

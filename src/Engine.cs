@@ -91,6 +91,7 @@ namespace Spalva
             // unlike names read from the list file.
             if (args.Length > 0) levelProgressionList.Add(args[0]);
             else LoadLevelProg();
+            inLevel = args.Length > 0;
 
             graphics = new GraphicsDeviceManager(this);
             Content = new ContentManager(Services);
@@ -277,6 +278,7 @@ namespace Spalva
             bulletTex[2] = Content.Load<Texture2D>("images\\bullet-3");
 
             defaultMask = Content.Load<Texture2D>("images\\default_mask");
+            controlText = Content.Load<Texture2D>("images\\Controls");
 
             music = Content.Load<Song>("Sounds\\MainMusic");
 
@@ -303,6 +305,9 @@ namespace Spalva
         {
             if (inLevel)
             {
+                // The black screen of a reset counts down, then the level is built afresh from its file.
+                if (load_timer > 0 && --load_timer == 0) CreateLevel(this);
+
                 // Exit the application properly.
                 if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed) this.Exit();
 
@@ -528,9 +533,8 @@ namespace Spalva
 
         public void NextLevel()
         {
-            // The first line of NextLevel assumes the progression list is non-empty; an empty list
-            // throws here before any level is created.
-            GameState.fileName = levelProgressionList[levelIndex];
+            // The first load assumes the progression list is non-empty; an empty list throws here
+            // before any level is created.
             if (level == null)
             {
                 GameState.fileName = levelProgressionList[levelIndex];

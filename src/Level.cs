@@ -307,6 +307,7 @@ namespace Spalva
 			if(tempRoom != null) {
 				tempRoom.Draw(sprites);
 			}
+			DisplayKeys(sprites, keyTimer);
 		}
 		/// <summary>
 		/// Allows the game component to update itself.

@@ -418,7 +418,7 @@ namespace Spalva
                             // Keys stay disabled once play starts; the menu no longer reacts to
                             // arrows or Enter.
                             keysEnabled = false;
-                            myEngine.levelIndex = levelTracker;
+                            myEngine.levelIndex = levelTracker % myEngine.levelProgressionList.Count;
                             // levelTracker is 1-based. The last 4 characters of the list entry are
                             // removed before loading, to drop a four-character extension such as
                             // ".slv".
@@ -519,8 +519,6 @@ namespace Spalva
                                 myEngine.LoadLevel(myEngine.levelProgressionList[intFromDialog]);
                                 myEngine.levelIndex = intFromDialog;
                                 myEngine.NextLevel();
-                                // Reset to 0 after a level is chosen from the list.
-                                levelTracker = 0;
                                 keysEnabled = true;
                             }
 

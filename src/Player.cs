@@ -117,7 +117,7 @@ namespace Spalva
 
         public float JumpSpeed
         {
-            set { }
+            set { jump_speed = value; }
         }
 
         public int MovementSpeed
@@ -269,7 +269,7 @@ namespace Spalva
             }
             
             CollisionCheck();
-            Room.Grid.Update(this, oldDim);
+            Room.Grid.Update(this, oldDim, 1);
 
 
             Vector2 movement = new Vector2();

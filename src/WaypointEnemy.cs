@@ -155,7 +155,7 @@ namespace Spalva
                 col = this.color;
                 // When it matches the background the enemy is drawn as a translucent shadow in its
                 // own colour.
-                col.A = shadowAlphaChannel;
+                col.A = (byte)shadowAlphaChannel;
 
             }
 

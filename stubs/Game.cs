@@ -36,7 +36,7 @@ namespace Microsoft.Xna.Framework
 
         public GameForm()
         {
-            Text = "Spalva";
+            Text = System.IO.Path.GetFileNameWithoutExtension(AppDomain.CurrentDomain.FriendlyName);
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque, true);

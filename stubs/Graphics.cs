@@ -12,10 +12,9 @@ using Drawing = System.Drawing;
 namespace Microsoft.Xna.Framework.Graphics
 {
     public enum SpriteBlendMode { None, AlphaBlend, Additive }
-    public enum SpriteSortMode { Deferred, Immediate, Texture, BackToFront, FrontToBack }
-    public enum SaveStateMode { None, SaveState }
-    [Flags]
-    public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 2 }
+    public enum SpriteSortMode { Deferred, Immediate, BackToFront }
+    public enum SaveStateMode { None }
+    public enum SpriteEffects { None, FlipHorizontally }
 
     public struct Color
     {
@@ -56,11 +55,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public static bool operator !=(Color a, Color b) { return a.Packed != b.Packed; }
         public override bool Equals(object obj) { return obj is Color && ((Color)obj).Packed == Packed; }
         public override int GetHashCode() { return (int)Packed; }
-
-        public override string ToString()
-        {
-            return "{R:" + R + " G:" + G + " B:" + B + " A:" + A + "}";
-        }
     }
 
     public class GraphicsDevice
@@ -210,7 +204,6 @@ namespace Microsoft.Xna.Framework.Graphics
             IEnumerable<Sprite> ordered = sprites;
             // BackToFront draws the deepest layer (1) first; OrderBy is stable, so equal depths keep call order.
             if (sort == SpriteSortMode.BackToFront) ordered = sprites.OrderByDescending(s => s.Depth);
-            else if (sort == SpriteSortMode.FrontToBack) ordered = sprites.OrderBy(s => s.Depth);
             foreach (Sprite sprite in ordered.ToList()) Render(sprite);
             sprites.Clear();
         }
@@ -236,7 +229,7 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 g.ScaleTransform(sprite.Destination.Width / (float)source.Width, sprite.Destination.Height / (float)source.Height);
                 g.TranslateTransform(-sprite.Origin.X, -sprite.Origin.Y);
-                if ((sprite.Effects & SpriteEffects.FlipHorizontally) != 0)
+                if (sprite.Effects == SpriteEffects.FlipHorizontally)
                 {
                     g.TranslateTransform(source.Width, 0);
                     g.ScaleTransform(-1, 1);

@@ -3,7 +3,7 @@ using System;
 
 namespace Microsoft.Xna.Framework
 {
-    public enum PlayerIndex { One, Two, Three, Four }
+    public enum PlayerIndex { One }
 
     public struct Point
     {
@@ -42,11 +42,6 @@ namespace Microsoft.Xna.Framework
         {
             return value.X < Right && X < value.Right && value.Y < Bottom && Y < value.Bottom;
         }
-
-        public override string ToString()
-        {
-            return "{X:" + X + " Y:" + Y + " Width:" + Width + " Height:" + Height + "}";
-        }
     }
 
     public struct Vector2
@@ -77,10 +72,5 @@ namespace Microsoft.Xna.Framework
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
         public static Vector2 operator *(Vector2 a, float s) { return new Vector2(a.X * s, a.Y * s); }
-
-        public override string ToString()
-        {
-            return "{X:" + X + " Y:" + Y + "}";
-        }
     }
 }

@@ -75,14 +75,6 @@ namespace Microsoft.Xna.Framework
         {
             if (Device != null) e.Graphics.DrawImageUnscaled(Device.BackBuffer, 0, 0);
         }
-
-        internal void Present()
-        {
-            using (System.Drawing.Graphics g = CreateGraphics())
-            {
-                g.DrawImageUnscaled(Device.BackBuffer, 0, 0);
-            }
-        }
     }
 
     public class GameWindow
@@ -199,7 +191,7 @@ namespace Microsoft.Xna.Framework
                 Update(time);
                 if (exiting) break;
                 Draw(time);
-                Form.Present();
+                Form.Refresh();
             }
             UnloadContent();
         }

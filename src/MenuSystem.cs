@@ -424,6 +424,9 @@ namespace Spalva
                             // ".slv".
                             myEngine.LoadLevel(myEngine.levelProgressionList[levelTracker - 1].
                                 Substring(0, myEngine.levelProgressionList[levelTracker - 1].Length - 4));
+                            // The Enter that starts play is not also a pause; Engine clears
+                            // wasDown when Enter is let go.
+                            myEngine.wasDown = true;
                             lookedForPos = 0;
                             break;
 

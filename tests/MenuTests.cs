@@ -105,8 +105,9 @@ namespace Spalva.Tests
             using (TestEngine game = new TestEngine())
             {
                 game.Step();
-                game.Tap(Keys.Enter);
+                game.Tap(Keys.Enter, 6);
                 Assert.True(game.inLevel);
+                Assert.False(game.paused);
                 Assert.Equal("level1.slv", GameState.fileName);
             }
         }

@@ -40,6 +40,7 @@ namespace Microsoft.Xna.Framework
             FormBorderStyle = FormBorderStyle.FixedSingle;
             MaximizeBox = false;
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint | ControlStyles.Opaque, true);
+            Keyboard.Window = this;
         }
 
         protected override bool IsInputKey(System.Windows.Forms.Keys keyData)

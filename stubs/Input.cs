@@ -41,8 +41,19 @@ namespace Microsoft.Xna.Framework.Input
     {
         static readonly HashSet<Keys> held = new HashSet<Keys>();
 
+        /// <summary>The game window, whose key events feed the keyboard.</summary>
+        internal static System.Windows.Forms.Form Window;
+
         public static KeyboardState GetState()
         {
+            // After a modal dialog the game window is still the active form but has lost the focus:
+            // a key released meanwhile never reached it, and it gets no key events until it has the
+            // focus back.
+            if (Window != null && !Window.Focused && System.Windows.Forms.Form.ActiveForm == Window)
+            {
+                ReleaseAll();
+                Window.Focus();
+            }
             lock (held) return new KeyboardState(held.ToArray());
         }
 

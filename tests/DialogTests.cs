@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -70,6 +71,27 @@ namespace Spalva.Tests
                 game.Tap(Keys.Enter);
                 Assert.Equal(new[] { Color.DarkGreen, Color.DarkGreen, Color.Gray }, offered.Take(3));
                 Assert.False(game.inLevel);
+            }
+        }
+
+        [Fact]
+        public void AKeyLetGoInsideThePickDialogIsNotHeldAfterIt()
+        {
+            using (TestEngine game = new TestEngine())
+            {
+                game.levelProgressionList = new List<string> { LevelFlowTests.CutLevel(), "level1.slv" };
+                game.Step();
+                game.Turn("RedSelected");
+                game.Tap(Keys.Enter);
+                TestEngine.OnDialog(d => { LoadDialogs.allButtons[0].PerformClick(); Click(d, "OK"); });
+                // Enter opens the dialog and is let go inside it: its key-up never reaches the game window.
+                game.Press(Keys.Enter);
+                game.Step(30);
+                CutScene scene = Assert.IsType<CutScene>(game.Current);
+                Assert.Equal(2, ((Queue<string>)TestEngine.Field(scene, "text")).Count);
+                Assert.False(game.paused);
+                game.Tap(Keys.Space);
+                Assert.Single((Queue<string>)TestEngine.Field(scene, "text"));
             }
         }
 

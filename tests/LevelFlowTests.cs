@@ -10,7 +10,7 @@ namespace Spalva.Tests
         const int LOAD_TIME = 20;
         const int COOLDOWN = 20;
 
-        static string CutLevel()
+        internal static string CutLevel()
         {
             return Slv.Write("cut", 800, 600, 800, 600, "0.5", Slv.Player(50, 500), Slv.Floor(0, 800, 575),
                 "<cutscene><art>Content/images/Gamut.png</art><color>White</color><x>10</x><y>20</y>"

@@ -77,12 +77,9 @@ namespace Spalva.Tests
         [Fact]
         public void AKeyLetGoInsideThePickDialogIsNotHeldAfterIt()
         {
-            using (TestEngine game = new TestEngine())
+            using (TestEngine game = InLevelSelect())
             {
                 game.levelProgressionList = new List<string> { LevelFlowTests.CutLevel(), "level1.slv" };
-                game.Step();
-                game.Turn("RedSelected");
-                game.Tap(Keys.Enter);
                 TestEngine.OnDialog(d => { LoadDialogs.allButtons[0].PerformClick(); Click(d, "OK"); });
                 // Enter opens the dialog and is let go inside it: its key-up never reaches the game window.
                 game.Press(Keys.Enter);

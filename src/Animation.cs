@@ -34,8 +34,8 @@ namespace Spalva
 		}
 
 		public void RestartFrom(int i) {
-			i = reset % c;
-			j = reset / c;
+			this.i = i % c;
+			j = i / c;
 		}
 
 		public Texture2D[] Textures() {
@@ -48,12 +48,11 @@ namespace Spalva
 		}
 
 		/// <summary>
-		/// Stored one lower because Tick advances before drawing, so playback continues from frame
-		/// reset after looping.
+		/// Past the last frame, Tick goes straight to frame reset, so playback continues from it.
 		/// </summary>
 		public void RepeatFrom(int reset)
 		{
-			this.reset = reset - 1;
+			this.reset = reset;
 		}
 
 		public struct Layer

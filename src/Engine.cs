@@ -161,7 +161,7 @@ namespace Spalva
             foreach (string level in levelProgressionList)
             {
                 // The tracker is one-based, so the first entry in the list sets it to 1.
-                if (level.Equals(filename)) menu.levelTracker = levelProgressionList.IndexOf(level) + 1;
+                if (level.Equals(GameState.fileName)) menu.levelTracker = levelProgressionList.IndexOf(level) + 1;
             }
 
             try
@@ -514,6 +514,7 @@ namespace Spalva
                 arrr.Append((char)file.ReadByte());
                 i++;
             }
+            file.Close();
 
             String zoidberg = arrr.ToString();
 

@@ -115,12 +115,12 @@ namespace Spalva {
 
             //Additional cells for objects larger than 25 x 25 pixels.  X and Y multiplier track how many cells the object
             //overlaps at upper left, upper right etc.
-            for (int x = 1; x <= o.dimensions.Width / 25; x++)
+            for (int x = 0; x <= o.dimensions.Width / 25; x++)
             {
                 // The extra cells use a fixed 25 pixel step rather than xdim and ydim; a 50 by 50
-                // object at the origin lands in cells at offsets 0, 25 and 50, and only the
-                // diagonal ones for x and y both at least 1.
-                for (int y = 1; y <= o.dimensions.Height / 25; y++)
+                // object at the origin lands in every cell at offsets 0, 25 and 50 but the first,
+                // which holds it already.
+                for (int y = (x == 0 ? 1 : 0); y <= o.dimensions.Height / 25; y++)
                 {
 
                     //Exact same algorithm as above: for each cell, possibly add the cell to inUse and add the object.

@@ -256,6 +256,7 @@ namespace Spalva
 			rooms[(int)parser.GetPlayerRoomCoords().X, (int)parser.GetPlayerRoomCoords().Y].Enter(player);
 
 			SetEnterStats();
+			bounds = new Rectangle(rooms[0, 0].Bounds.X, rooms[0, 0].Bounds.Y, rooms[0, 0].Bounds.Width * level_size_x, rooms[0, 0].Bounds.Height * level_size_y);
 
 			aText = aKey;
 			sText = sKey;
@@ -263,6 +264,7 @@ namespace Spalva
 			frameText = frame;
 			zoompanText = zoompan;
 			zoompanaltText = zoomalt;
+			controlText = manager.Load<Texture2D>("images\\Controls");
 			string background = parser.GetBackground();
 			parser.GetCutScene(engine, this, graphics);
 			try {
@@ -275,9 +277,8 @@ namespace Spalva
 				e.ToString();
 			}
 
-			// Unlike the file constructor, a null background here throws rather than being
-			// skipped.
-			background = background.Substring(0,background.Length-4);
+			// As in the file constructor, a level with no background is skipped.
+			background = background == null ? null : background.Substring(0,background.Length-4);
 			try {
 				Room.BackGroundTrans = Texture2D.FromFile(graphics, background + "-transparent.png");
 			}catch(System.IO.FileNotFoundException e) {

@@ -268,7 +268,7 @@ namespace Spalva
             {
                 // The chosen file is accepted only if its folder is the startup folder. It is
                 // compared to the path minus the file name and its separator.
-                if(fileDialog.FileName.Substring(0, fileDialog.FileName.IndexOf(fileDialog.SafeFileName)-1).Equals(fileDialog.InitialDirectory))
+                if(fileDialog.FileName.Substring(0, fileDialog.FileName.LastIndexOf(fileDialog.SafeFileName)-1).Equals(fileDialog.InitialDirectory))
                 {
                 for (int i = 0; i < allButtons.Count; i++)
                 {
@@ -299,6 +299,7 @@ namespace Spalva
                 }
             }
         }
+            fileDialog.Dispose();
         }
         private static void ok_Click(object sender, EventArgs e)
         {

@@ -584,7 +584,7 @@ namespace Spalva
                             OpenFileDialog openFileDialog = LoadDialogs.LoadSingleLevel();
 
                             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK
-                                && openFileDialog.FileName.Substring(0, openFileDialog.FileName.IndexOf(openFileDialog.SafeFileName) - 1).Equals(openFileDialog.InitialDirectory))
+                                && openFileDialog.FileName.Substring(0, openFileDialog.FileName.LastIndexOf(openFileDialog.SafeFileName) - 1).Equals(openFileDialog.InitialDirectory))
                             {
 
                                 // The ".slv" extension and anything after it is removed; names

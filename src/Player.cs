@@ -94,7 +94,7 @@ namespace Spalva
             this.running.RestartFrom(3);
             this.standing = CreateAnim(standing[level], 75, 75, 13, 4, STAND_RATE);
             this.jumping = CreateAnim(jumping[level], 75, 58, 3, 3, JUMP_RATE);
-            this.jumping.RepeatFrom(3);
+            this.jumping.RepeatFrom(2);
             this.pushing = CreateAnim(pushing[level], 75, 75, 10, 3, PUSH_RATE);
             this.scale = targetSize / (float)75;
             this.anim = this.standing;
@@ -149,7 +149,7 @@ namespace Spalva
 
             this.jumping = CreateAnim(playerLevel != 3 ? jumping[playerLevel] : running[playerLevel], dim, playerLevel == 0 ? 58 : dim,
                 playerLevel == 3 ? 4 : 3, playerLevel == 3 ? 2 : 3, JUMP_RATE);
-            if (playerLevel != 3) this.jumping.RepeatFrom(3);
+            if (playerLevel != 3) this.jumping.RepeatFrom(2);
             
             this.pushing = CreateAnim(pushing[playerLevel], dim, dim, playerLevel == 3 ? 4 : 10, playerLevel == 3 ? 2 : playerLevel == 0 ? 3 : 4, PUSH_RATE);
             this.scale = targetSize / (float)75;
@@ -481,8 +481,12 @@ namespace Spalva
                 if (newObjLoc.Intersects(playerLoc) && obj.color != color && !newObjLoc.Intersects(dimensions))
                 {
                     groundCollision = true;
-                    canJump = true;
-                    jumpCounter = 0;
+                    // Only ground gives the jump back; a ceiling hit does not.
+                    if (velocity.Y >= 0)
+                    {
+                        canJump = true;
+                        jumpCounter = 0;
+                    }
 
                     if (velocity.Y > 0 && anim == jumping)
                     {

@@ -39,8 +39,8 @@ namespace Spalva
             this.maxAngle = Math.Max(minAngle, maxAngle);
             // Capped at the sweep width so one step can never jump past both bounds; with bounds
             // 30 and 90 a speed of 100 becomes 60.
-            this.rotationSpeed = Math.Min(maxAngle - minAngle, rotationSpeed);
-            this.currentAngle = minAngle;
+            this.rotationSpeed = Math.Min(this.maxAngle - this.minAngle, rotationSpeed);
+            this.currentAngle = this.minAngle;
             // Sweeping always starts towards maxAngle; only free rotation honours the passed
             // direction.
             this.direction = true;
@@ -50,7 +50,7 @@ namespace Spalva
                 this.direction = direction;
             }
 
-            this.lastFiredAngle = minAngle;
+            this.lastFiredAngle = this.minAngle;
 
             this.anim = CreateAnim(tex, 75, 75, 9, 3);
             this.frame = 2;
@@ -107,7 +107,7 @@ namespace Spalva
                 }
                 else
                 {
-                    if ((currentAngle - increment - rotationSpeed + 360) % 360 > 180)
+                    if ((currentAngle - increment - rotationSpeed + 720) % 360 > 180)
                         currentAngle = increment;
                     else
                         currentAngle -= rotationSpeed;

@@ -41,8 +41,7 @@ namespace Spalva
             this.rateOfFire = rateOfFire;
             this.bulletSpeed = bulletSpeed;
             this.bulletTex = bulletTex;
-            // The bulletSize argument is not stored; the size is always 10.
-            this.bulletSize = 10;
+            this.bulletSize = bulletSize;
 
             this.firedLast = 0;
             bullets = new List<Bullet>();

@@ -290,16 +290,18 @@ namespace Spalva
                         {
                             // When falling, the enemy lands exactly on the top surface; for
                             // example, moving 10 with an overlap of 4 leaves 6, and the result
-                            // never goes below 0.
+                            // never goes below 0. The move is made here and the fall ends.
                             velocity.Y = Math.Max(velocity.Y - (collision.Bottom - check.Top), 0);
+                            this.dimensions.Y += (int)velocity.Y;
+                            velocity.Y = 0;
                         }
                     }
 
                 }
             }
 
-            // After a vertical hit, the adjusted velocity.Y is kept but not applied, so the enemy
-            // settles on the next frame.
+            // After a vertical hit the move is not made again here; a ceiling hit keeps its
+            // adjusted velocity.Y for the next frame.
             if (!collidedVertical)
                 this.dimensions.Y += (int)velocity.Y;
 
@@ -342,6 +344,8 @@ namespace Spalva
                         else
                         {
                             velocity.Y = Math.Max(velocity.Y - (collision.Bottom - check.Top), 0);
+                            this.dimensions.Y += (int)velocity.Y;
+                            velocity.Y = 0;
                         }
                     }
 
@@ -390,8 +394,11 @@ namespace Spalva
             WalkingEnemy component = new WalkingEnemy();
             component.active = true;
             // The clone is placed in the player's current room rather than this enemy's room, and
-            // it keeps the current patrol direction.
+            // it keeps the current patrol direction. It takes this enemy's speeds as they are, as
+            // Initialize would double a black enemy's again.
             component.Initialize(this.Room.level.PlayerRoom, targetSize, new Vector2(dimensions.X, dimensions.Y), anim.Textures(), chaser, runAway, direction, movement_speed, max_speed, drag, color);
+            component.movement_speed = movement_speed;
+            component.max_speed = max_speed;
             return component;
         }
     }

@@ -274,7 +274,7 @@ namespace Spalva {
                         objectString.IndexOf("<value>", textureIndex) + "<value>".Length,
                         objectString.IndexOf("</value>", textureIndex) - (objectString.IndexOf("<value>", textureIndex) + "<value>".Length));
 
-                    texture.Replace('/', '\\');
+                    texture = texture.Replace('/', '\\');
 
                     Texture2D textureTex = Texture2D.FromFile(graphics, texture);
                     // File coordinates are relative to the level origin. Adding room [0,0]'s
@@ -640,7 +640,7 @@ namespace Spalva {
                     path.Add(new Vector2(enemyX, enemyY));
 
                     WaypointEnemy temp = new WaypointEnemy();
-                    temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), enemy, enemySpeed, enemyMaxSpeed, enemyDrag, color, path);
+                    temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, enemySpeed, enemyMaxSpeed, enemyDrag, color, path);
                     allEnemies.Add((GameObject)temp);
                 } 
                 if (enemyString.Contains("Patrolling")) {
@@ -716,8 +716,8 @@ namespace Spalva {
                     maskString = texture.Substring(0, texture.Length - 4) + "-mask.png";
                 }
 
-                texture.Replace('/', '\\');
-                maskString.Replace('/', '\\');
+                texture = texture.Replace('/', '\\');
+                maskString = maskString.Replace('/', '\\');
 
                 Room messyRoomLocation = myLevel.GetRooms()[FindRoom(false, blockX), FindRoom(true, blockY)];
 
@@ -1007,8 +1007,10 @@ namespace Spalva {
                             }
                         }
 
-                        if (locationP != null)
-                            roomTrigger = Trigger<IRoomEffect>.CreateTrigger(locationP.ROOM, new Rectangle(locationP.X, locationP.Y, locationP.WIDTH, locationP.HEIGHT));
+                        // A trigger whose location is not in the file is left out.
+                        if (locationP == null)
+                            continue;
+                        roomTrigger = Trigger<IRoomEffect>.CreateTrigger(locationP.ROOM, new Rectangle(locationP.X, locationP.Y, locationP.WIDTH, locationP.HEIGHT));
                         levelTrigger = Trigger<ILevelEffect>.CreateTrigger(new Rectangle(locationP.X, locationP.Y, locationP.WIDTH, locationP.HEIGHT));
                         playerTrigger = Trigger<IRoomEffect>.CreateTrigger(thePlayer, new Rectangle(locationP.X, locationP.Y, locationP.WIDTH, locationP.HEIGHT));
                     } else if (entry.Contains("<name>Player becomes a color</name>")) {
@@ -1032,8 +1034,9 @@ namespace Spalva {
                                 break;
                         }
 
-                        if (locationP != null)
-                            roomTrigger = Trigger<IRoomEffect>.CreateTrigger(locationP.ROOM, col);
+                        // A colour has no room of its own; Remove Blocks gives the trigger the room of
+                        // its location.
+                        roomTrigger = Trigger<IRoomEffect>.CreateTrigger((Room)null, col);
                         levelTrigger = Trigger<ILevelEffect>.CreateTrigger(col);
                         playerTrigger = Trigger<IPlayerEffect>.CreateTrigger(thePlayer, col);
                     }
@@ -1063,6 +1066,8 @@ namespace Spalva {
                                 }
                             }
                         }
+                        if (locationF == null)
+                            continue;
 
                         // The player is moved to the top-left corner of the destination location.
                         Trigger<IEffect>.AddMovePlayerEffect(playerTrigger, thePlayer, new Vector2(locationF.X, locationF.Y), false);
@@ -1086,7 +1091,11 @@ namespace Spalva {
                                 }
                             }
                         }
+                        if (locationF == null)
+                            continue;
 
+                        if (roomTrigger.Room == null)
+                            roomTrigger.Room = locationF.ROOM;
                         Trigger<IEffect>.AddBlockDeletionEffect(roomTrigger, new Rectangle(locationF.X, locationF.Y, locationF.WIDTH, locationF.HEIGHT), locationF.ROOM, false);
                         allRoomTriggers.Add(roomTrigger);
                     } else if (entry.Contains("<name>Remove Blocks Permanently</name>")) {
@@ -1107,6 +1116,8 @@ namespace Spalva {
                                 }
                             }
                         }
+                        if (locationF == null)
+                            continue;
 
                         // The level-wide version of block removal, used for the permanent variant.
                         Trigger<IEffect>.AddBlockDeletionEffect(levelTrigger, new Rectangle(locationF.X, locationF.Y, locationF.WIDTH, locationF.HEIGHT), locationF.ROOM);

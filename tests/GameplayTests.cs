@@ -203,6 +203,13 @@ namespace Spalva.Tests
                 game.Step(20);
                 Assert.True(Live<WalkingEnemy>(game).dimensions.X > 70);
             }
+            // A fall step longer than the gap still lands the enemy on the floor.
+            using (TestEngine game = new TestEngine(Slv.Write("drop", 200, 150, 200, 150, "2", Slv.Floor(0, 200, 125), Slv.Player(20, 100),
+                Walker("Patrolling", 100, "Green").Replace("<y>100</y>", "<y>99</y>"))))
+            {
+                game.Step(5);
+                Assert.Equal(125, Live<WalkingEnemy>(game).dimensions.Bottom);
+            }
             using (TestEngine game = Room("flying", Slv.Player(20, 100), Slv.Obj("Flying Enemy", 20, 20, Slv.Prop("Color", "Blue"),
                 Slv.Prop("Movement Speed", 1), Slv.Prop("Movement Drag", 14), Slv.Prop("Max Speed", 2), Slv.Prop("Path", "150,20", "100,60"))))
             {
@@ -217,8 +224,14 @@ namespace Spalva.Tests
                 }
                 Assert.Equal(new[] { 0, 1, 2, 0 }, visited.Take(4));
             }
-            using (TestEngine game = Room("black", Slv.Player(40, 100), Walker("Patrolling", 40, "Black")))
+            using (TestEngine game = Room("black", Slv.Player(40, 100), Walker("Patrolling", 40, "Black"), Slv.Obj("Flying Enemy", 150, 20,
+                Slv.Prop("Color", "Black"), Slv.Prop("Movement Speed", 1), Slv.Prop("Movement Drag", 14), Slv.Prop("Max Speed", 2), Slv.Prop("Path", "150,60"))))
             {
+                // Doubled once for black, not again when the room's copy is made.
+                Assert.Equal(4f, Get(Live<WalkingEnemy>(game), "max_speed"));
+                Assert.Equal(2f, Get(Live<WalkingEnemy>(game), "movement_speed"));
+                Func<object, Texture2D[]> art = e => ((Animation)TestEngine.Field(e, "anim")).Textures();
+                Assert.Equal(art(Live<WalkingEnemy>(game)), art(Live<WaypointEnemy>(game)));
                 Room entered = game.Level.PlayerRoom;
                 game.Step();
                 Assert.NotSame(entered, game.Level.PlayerRoom);
@@ -239,8 +252,11 @@ namespace Spalva.Tests
                 game.Step(60);
                 Assert.Equal(Color.Red, game.Player.color);
             }
-            string rotating = Slv.Prop("Shot Color", "Blue") + Slv.Prop("Rate of Fire", 10) + Slv.Prop("Angle Start", 0) + Slv.Prop("Angle Step", 10);
-            using (TestEngine game = Room("sweep", Slv.Player(20, 100), Slv.Obj("Rotating Turret", 150, 50, rotating, Slv.Prop("Arc Length", 90))))
+            string rotating = Slv.Prop("Shot Color", "Blue") + Slv.Prop("Rate of Fire", 10) + Slv.Prop("Angle Step", 10);
+            // The same arc, from 0 up to 90 and from 90 back to 0.
+            foreach (int start in new[] { 0, 90 })
+            using (TestEngine game = Room("sweep" + start, Slv.Player(20, 100), Slv.Obj("Rotating Turret", 150, 50, rotating,
+                Slv.Prop("Angle Start", start), Slv.Prop("Arc Length", start == 0 ? 90 : -90))))
             {
                 RotatingTurret turret = Live<RotatingTurret>(game);
                 List<float> angles = new List<float>();
@@ -252,10 +268,18 @@ namespace Spalva.Tests
                 Assert.All(angles, a => Assert.InRange(a, 0, 90));
                 Assert.True(angles.Max() > 80 && angles.Skip(angles.IndexOf(angles.Max())).Min() < 10);
             }
-            using (TestEngine game = Room("aim", Slv.Player(20, 100), Slv.Obj("Rotating Turret", 150, 100, rotating, Slv.Prop("Arc Length", 360), "Aim at Player\n")))
+            using (TestEngine game = Room("aim", Slv.Player(20, 100), Slv.Obj("Rotating Turret", 150, 100, rotating, Slv.Prop("Angle Start", 0), Slv.Prop("Arc Length", 360), "Aim at Player\n")))
             {
                 game.Step(40);
                 Assert.InRange(Get(Live<RotatingTurret>(game), "currentAngle"), 170, 190);
+            }
+            // From 2 degrees the player lies at about 339, within one 40 degree step back across 0.
+            string seam = Slv.Prop("Shot Color", "Blue") + Slv.Prop("Rate of Fire", 10) + Slv.Prop("Angle Start", 2) + Slv.Prop("Angle Step", 40)
+                + Slv.Prop("Arc Length", 360) + "Aim at Player\n";
+            using (TestEngine game = Room("seam", Slv.Player(150, 100), Slv.Obj("Rotating Turret", 20, 50, seam)))
+            {
+                game.Step();
+                Assert.InRange(Get(Live<RotatingTurret>(game), "currentAngle"), 330, 345);
             }
         }
 
@@ -333,6 +357,22 @@ namespace Spalva.Tests
                 Room entered = game.Level.PlayerRoom;
                 game.Step(2);
                 Assert.NotSame(entered, game.Level.PlayerRoom);
+            }
+            using (TestEngine game = Room("becomesremove", Slv.Player(40, 100), Walker("Running Away", 45, "Blue"), blocks,
+                Slv.Trigger(Slv.Becomes("Blue"), Slv.Effect("Remove Blocks", 3))))
+            {
+                game.Step(3);
+                Assert.Empty(game.Level.PlayerRoom.RedBlocks);
+                Assert.Equal(2, game.Level.GetRooms()[0, 0].RedBlocks.Count);
+            }
+            // Triggers naming a location the file does not hold are left out.
+            using (TestEngine game = Room("nowhere", Slv.Player(20, 100), blocks, Slv.Trigger(Slv.At(9), "<name>Kill the player</name>\n"),
+                Slv.Trigger(Slv.At(-1), Slv.Effect("Remove Blocks", 9))))
+            {
+                Room entered = game.Level.PlayerRoom;
+                game.Step(2);
+                Assert.Same(entered, game.Level.PlayerRoom);
+                Assert.Equal(2, entered.RedBlocks.Count);
             }
         }
 

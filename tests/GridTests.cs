@@ -24,6 +24,10 @@ namespace Spalva.Tests
             // A larger object is also listed in the cells its far corner covers.
             Assert.Contains(big, grid.InView(new Rectangle(175, 125, 25, 25), 1));
             Assert.DoesNotContain(big, grid.InView(new Rectangle(175, 0, 25, 25), 1));
+            // and in every cell of its first row, from the first column to the last.
+            Player wide = At(0, 0, 150, 25);
+            grid.Add(wide, 2);
+            Assert.Contains(wide, grid.InView(new Rectangle(150, 0, 0, 0), 2));
         }
 
         [Fact]

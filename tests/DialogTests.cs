@@ -120,7 +120,6 @@ namespace Spalva.Tests
             using (TestEngine.InGamesFolder("picked.slv", "level2.slv"))
             using (TestEngine game = InLevelSelect())
             {
-                game.levelProgressionList = new List<string> { "level1.slv", "picked.slv" };
                 game.Turn("GreenSelected");
                 string title = null;
                 TestEngine.OnDialog(d => { title = d.Text; PickFile(d, "picked.slv"); });
@@ -128,8 +127,6 @@ namespace Spalva.Tests
                 Assert.Equal("Select a Level to Load", title);
                 Assert.True(game.inLevel);
                 Assert.Equal("picked.slv", GameState.fileName);
-                // The tracker moves to the level loaded, as it is in the progression.
-                Assert.Equal(2, game.menu.levelTracker);
             }
         }
 

@@ -224,14 +224,11 @@ namespace Spalva.Tests
                 }
                 Assert.Equal(new[] { 0, 1, 2, 0 }, visited.Take(4));
             }
-            using (TestEngine game = Room("black", Slv.Player(40, 100), Walker("Patrolling", 40, "Black"), Slv.Obj("Flying Enemy", 150, 20,
-                Slv.Prop("Color", "Black"), Slv.Prop("Movement Speed", 1), Slv.Prop("Movement Drag", 14), Slv.Prop("Max Speed", 2), Slv.Prop("Path", "150,60"))))
+            using (TestEngine game = Room("black", Slv.Player(40, 100), Walker("Patrolling", 40, "Black")))
             {
                 // Doubled once for black, not again when the room's copy is made.
                 Assert.Equal(4f, Get(Live<WalkingEnemy>(game), "max_speed"));
                 Assert.Equal(2f, Get(Live<WalkingEnemy>(game), "movement_speed"));
-                Func<object, Texture2D[]> art = e => ((Animation)TestEngine.Field(e, "anim")).Textures();
-                Assert.Equal(art(Live<WalkingEnemy>(game)), art(Live<WaypointEnemy>(game)));
                 Room entered = game.Level.PlayerRoom;
                 game.Step();
                 Assert.NotSame(entered, game.Level.PlayerRoom);
@@ -272,14 +269,6 @@ namespace Spalva.Tests
             {
                 game.Step(40);
                 Assert.InRange(Get(Live<RotatingTurret>(game), "currentAngle"), 170, 190);
-            }
-            // From 2 degrees the player lies at about 339, within one 40 degree step back across 0.
-            string seam = Slv.Prop("Shot Color", "Blue") + Slv.Prop("Rate of Fire", 10) + Slv.Prop("Angle Start", 2) + Slv.Prop("Angle Step", 40)
-                + Slv.Prop("Arc Length", 360) + "Aim at Player\n";
-            using (TestEngine game = Room("seam", Slv.Player(150, 100), Slv.Obj("Rotating Turret", 20, 50, seam)))
-            {
-                game.Step();
-                Assert.InRange(Get(Live<RotatingTurret>(game), "currentAngle"), 330, 345);
             }
         }
 

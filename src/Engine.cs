@@ -506,28 +506,25 @@ namespace Spalva
             FileStream file = new FileStream("levProg.txt", FileMode.Open, FileAccess.Read);
 
             int i = 0;
-            StringBuilder arrr = new StringBuilder("");
+            StringBuilder builder = new StringBuilder("");
 
             // Each byte is cast straight to a char, so only single-byte text is read correctly.
             while (i < file.Length)
             {
-                arrr.Append((char)file.ReadByte());
+                builder.Append((char)file.ReadByte());
                 i++;
             }
             file.Close();
 
-            String zoidberg = arrr.ToString();
-
-            StringBuilder ollie = new StringBuilder("");
-            String eye = ollie.Append(zoidberg).ToString();
+            String parseString = builder.ToString();
 
             // Each pass takes the text between the first name tags and cuts the string after
             // "</name>". The 6 and 7 are the lengths of "<name>" and "</name>". A "<name>" with no
             // closing tag makes IndexOf return -1 and Substring throws.
-            while (eye.Contains("<name>"))
+            while (parseString.Contains("<name>"))
             {
-                levelProgressionList.Add(eye.Substring(eye.IndexOf("<name>") + 6, (eye.IndexOf("</name>") - (eye.IndexOf("<name>") + 6))) + ".slv");
-                eye = eye.Substring(eye.IndexOf("</name>") + 7);
+                levelProgressionList.Add(parseString.Substring(parseString.IndexOf("<name>") + 6, (parseString.IndexOf("</name>") - (parseString.IndexOf("<name>") + 6))) + ".slv");
+                parseString = parseString.Substring(parseString.IndexOf("</name>") + 7);
             }
 
         }

@@ -169,8 +169,7 @@ namespace Spalva {
         }
 
         private void GetLevelStats() {
-            StringBuilder builder = new StringBuilder("");
-            string parseString = builder.Append(fileString).ToString();
+            string parseString = fileString;
 
             // The settings block is the text between the first <level-settings> and the first
             // </level-settings>.
@@ -229,8 +228,7 @@ namespace Spalva {
         /// be nested. An &lt;object&gt; with no closing tag makes Substring throw.
         /// </summary>
         private void ReturnObjects() {
-            StringBuilder parseStringInit = new StringBuilder("");
-            string parseString = parseStringInit.Append(fileString).ToString();
+            string parseString = fileString;
 
             while (parseString.Contains("<object>")) {
                 allObjects.Add(parseString.Substring(
@@ -243,8 +241,7 @@ namespace Spalva {
         }
 
         private void ReturnTriggerStrings() {
-            StringBuilder parseStringInit = new StringBuilder("");
-            string parseString = parseStringInit.Append(fileString).ToString();
+            string parseString = fileString;
 
             while (parseString.Contains("<trigger>")) {
                 allTriggers.Add(parseString.Substring(

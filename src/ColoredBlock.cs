@@ -38,7 +38,7 @@ namespace Spalva
         public void Initialize(Room room, int targetSize, Vector2 position, Color color, Texture2D mask, Texture2D[] tex, bool canPush, bool canFall, bool invisible)
         {
             //standard variable things
-            base.Initialize(room, (int)((float)tex[2].Width / 3.0f), position);
+            base.Initialize(room, (int)(tex[2].Width / 3.0f), position);
 
             // Base draw depth for blocks; DrawLayer3 offsets it further.
             layer = 0.5f;
@@ -62,7 +62,7 @@ namespace Spalva
             }
             // Height is set after base.Initialize and comes from the third texture at one third
             // scale, as the width does.
-            dimensions.Height = (int)((float)tex[2].Height / 3.0f);
+            dimensions.Height = (int)(tex[2].Height / 3.0f);
             this.invisible = invisible;
             this.canPush = canPush;
             this.canFall = canFall;

@@ -96,7 +96,7 @@ namespace Spalva
             this.jumping = CreateAnim(jumping[level], 75, 58, 3, 3, JUMP_RATE);
             this.jumping.RepeatFrom(2);
             this.pushing = CreateAnim(pushing[level], 75, 75, 10, 3, PUSH_RATE);
-            this.scale = targetSize / (float)75;
+            this.scale = targetSize / 75f;
             this.anim = this.standing;
             this.keymap = new KeyMap();
             this.autoscroll = true;
@@ -152,7 +152,7 @@ namespace Spalva
             if (playerLevel != 3) this.jumping.RepeatFrom(2);
             
             this.pushing = CreateAnim(pushing[playerLevel], dim, dim, playerLevel == 3 ? 4 : 10, playerLevel == 3 ? 2 : playerLevel == 0 ? 3 : 4, PUSH_RATE);
-            this.scale = targetSize / (float)75;
+            this.scale = targetSize / 75f;
             this.anim = this.standing;
             this.keymap = new KeyMap();
             this.autoscroll = true;

@@ -162,7 +162,7 @@ namespace Spalva
             // one fire interval.
             if (frame < (int)(FRAMES * firedLast / rateOfFire))
             {
-                ((Animation)anim).Tick();
+                anim.Tick();
                 frame++;
                 frame %= FRAMES;
             }

@@ -182,7 +182,7 @@ namespace Spalva
             velocity.Y = velocity.Y + level.gravity;
             if (Math.Abs(velocity.Y) > 49)
             {
-                velocity.Y = Math.Sign(velocity.Y) * (int)49;
+                velocity.Y = Math.Sign(velocity.Y) * 49;
             }
             // Black sprites face the opposite way in their texture, so the flip is inverted for
             // them.

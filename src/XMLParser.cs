@@ -518,7 +518,7 @@ namespace Spalva {
                     if (turretString.Contains("Stationary")) { //Stationary Turret
                         StationaryTurret turretStat = new StationaryTurret();
                         turretStat.Initialize(messyRoomLocation, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("North"),turretString.Contains("South"),turretString.Contains("East"),turretString.Contains("West"));
-                        allTurrets.Add((GameObject)turretStat);
+                        allTurrets.Add(turretStat);
                     } else { //Rotating turret
                         int turretStartIndex = (turretString.IndexOf("Angle Start") + "Angle Start</name>".Length + ENTITY_VALUE_SKIP);
                         int turretStartAngle = Convert.ToInt32(turretString.Substring(
@@ -539,7 +539,7 @@ namespace Spalva {
                         // The end angle is the start angle plus the arc length. For example, start
                         // 90 with arc 180 sweeps to 270.
                         turretRot.Initialize(messyRoomLocation, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("Aim at Player"), turretStartAngle, turretStartAngle + turretArcLength, turretAngleStep, false, false);
-                        allTurrets.Add((GameObject)turretRot);
+                        allTurrets.Add(turretRot);
                     }
             }
         }
@@ -638,7 +638,7 @@ namespace Spalva {
 
                     WaypointEnemy temp = new WaypointEnemy();
                     temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, enemySpeed, enemyMaxSpeed, enemyDrag, color, path);
-                    allEnemies.Add((GameObject)temp);
+                    allEnemies.Add(temp);
                 } 
                 if (enemyString.Contains("Patrolling")) {
                     bool isChasing = enemyString.Contains("<value>Chasing</value>");
@@ -647,7 +647,7 @@ namespace Spalva {
 
                     WalkingEnemy temp = new WalkingEnemy();
                     temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, isChasing, isRunningAway, false, enemySpeed, enemyMaxSpeed, enemyDrag, color);
-                    allEnemies.Add((GameObject)temp);
+                    allEnemies.Add(temp);
                 }
             }
         }
@@ -741,7 +741,7 @@ namespace Spalva {
                 // Only this main block can be pushable or falling. Flags are true when the word
                 // appears anywhere in the object text.
                 tempBlockMain.Initialize(messyRoomLocation, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, objectString.Contains("Pushable"), objectString.Contains("Falling"), !objectString.Contains("Visible"));
-                allBlocks.Add((GameObject)tempBlockMain);
+                allBlocks.Add(tempBlockMain);
 
                 bool left = false;
                 bool right = false;
@@ -766,25 +766,25 @@ namespace Spalva {
                     // room, so it can be collided with from there. Copies are never pushable or
                     // falling.
                     tempBlock.Initialize(newRoom, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, false, false, !objectString.Contains("Visible"));
-                    allBlocks.Add((GameObject)tempBlock);
+                    allBlocks.Add(tempBlock);
                 }
                 if (right) {
                     Room newRoom = myLevel.GetRooms()[FindRoom(false, blockX + BLOCK_FLEX), FindRoom(true, blockY)];
                     ColoredBlock tempBlock = new ColoredBlock();
                     tempBlock.Initialize(newRoom, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, false, false, !objectString.Contains("Visible"));
-                    allBlocks.Add((GameObject)tempBlock);
+                    allBlocks.Add(tempBlock);
                 }
                 if (back) {
                     Room newRoom = myLevel.GetRooms()[FindRoom(false, blockX), FindRoom(true, blockY - BLOCK_FLEX)];
                     ColoredBlock tempBlock = new ColoredBlock();
                     tempBlock.Initialize(newRoom, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, false, false, !objectString.Contains("Visible"));
-                    allBlocks.Add((GameObject)tempBlock);
+                    allBlocks.Add(tempBlock);
                 }
                 if (front) {
                     Room newRoom = myLevel.GetRooms()[FindRoom(false, blockX), FindRoom(true, blockY + BLOCK_FLEX)];
                     ColoredBlock tempBlock = new ColoredBlock();
                     tempBlock.Initialize(newRoom, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, false, false, !objectString.Contains("Visible"));
-                    allBlocks.Add((GameObject)tempBlock);
+                    allBlocks.Add(tempBlock);
                 }
             }
         }

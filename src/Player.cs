@@ -17,9 +17,6 @@ namespace Spalva
         const int JUMP_RATE = 3;
         const int PLAYERHEIGHT = 24;
         const int PLAYERWIDTH = 12;
-        /// <summary>
-        /// The jump test below uses the literal 10, which matches this value.
-        /// </summary>
         const int JUMP_WINDOW = 10;     // amt of game ticks after fall before being off the ground can't jump
         const int MOVE_CLIP = 24;
 
@@ -106,8 +103,7 @@ namespace Spalva
 
         public int MaxSpeed
         {
-            // Capped at 24, which matches MOVE_CLIP.
-            set { max_speed = Math.Min(24, value); }
+            set { max_speed = Math.Min(MOVE_CLIP, value); }
         }
 
         public float Drag
@@ -122,7 +118,7 @@ namespace Spalva
 
         public int MovementSpeed
         {
-            set { movement_speed = Math.Min(24, value); }
+            set { movement_speed = Math.Min(MOVE_CLIP, value); }
         }
         
         // For generic attribute player
@@ -197,7 +193,7 @@ namespace Spalva
             {
                 // jumpPressed forces a release between jumps. A jump is still allowed for up to 9
                 // ticks after leaving an edge.
-                if (canJump && !jumpPressed && jumpCounter < 10)
+                if (canJump && !jumpPressed && jumpCounter < JUMP_WINDOW)
                 {
                     if (ks.IsKeyDown(keymap.JumpShort))
                         velocity.Y = -6;

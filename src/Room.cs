@@ -205,7 +205,7 @@ namespace Spalva
         /// <summary>
         /// The target size of the blocks in the level.
         /// </summary>
-        private int targetBlockSize = 25;
+        private int targetBlockSize = Level.TARGET_BLOCK_SIZE;
 
         ///<summary>
         /// The player in the room, or null if the player is not in the room.

@@ -52,7 +52,7 @@ namespace Spalva
 
             this.lastFiredAngle = this.minAngle;
 
-            this.anim = CreateAnim(tex, 75, 75, 9, 3);
+            this.anim = CreateAnim(tex, 75, 75, FRAMES, 3);
             this.frame = 2;
         }
 
@@ -172,7 +172,7 @@ namespace Spalva
             {
                 firedLast++;
             }
-            else if (bullets.Count <= 100)
+            else if (bullets.Count <= maxBullets)
             {
                 firedLast = 0;
                 // Recorded so the sweep can measure its next step from the angle of this shot.

@@ -51,7 +51,7 @@ namespace Spalva
             else
             {
                 // Stop bullets after a certain limit because slow computers.
-                if (bullets.Count > 100) return;
+                if (bullets.Count > maxBullets) return;
 
                 firedLast = 0;
 

@@ -44,7 +44,7 @@ namespace Spalva
 		}
 
 		public void collide() {
-			bool flag = false;
+			bool hit = false;
 			foreach (GameObject o in Room.Grid.GetNeighbors(this)) {
 				// The firing turret is never hit by its own bullet.
 				if(o.dimensions.Intersects(dimensions) && !o.Equals(source)) {
@@ -54,11 +54,11 @@ namespace Spalva
 						Room.player.color = color;
 					}
 					if(o != source) {
-						flag = true;
+						hit = true;
 					}
 				}
 			}
-			if(flag) {
+			if(hit) {
 				source.removeBullet(this);
 			}
 		}

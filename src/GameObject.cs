@@ -172,8 +172,7 @@ namespace Spalva
 
         protected int drawingY(bool height)
         {
-            float scale = Room.Scale();
-            return (int)((dimensions.Y - Room.FOV.Top + (height ? dimensions.Height : 0)) * scale);
+            return (int)((dimensions.Y - Room.FOV.Top + (height ? dimensions.Height : 0)) * Room.Scale());
         }
 
         /** <summary>List and all connected touching colored objects that are not self should also have this applied to them.

@@ -211,24 +211,22 @@ namespace Spalva
             // One full turn of the ring takes 1500 ms of myTime. The four balls are spaced a
             // quarter turn apart.
             float period = 1500f;
-            int xTime = myTime; 
 
             //Position
-            redPos = ballX + 200 * Math.Sin(((xTime / period) * 2f * Math.PI));
-            greenPos = ballX + 200 * Math.Sin(((xTime / period) * 2f * Math.PI) + (Math.PI / 2));
-            bluePos = ballX + 200 * Math.Sin(((xTime / period) * 2f * Math.PI) + (Math.PI));
-            blackPos = ballX + 200 * Math.Sin(((xTime / period) * 2f * Math.PI) - (Math.PI / 2));
+            redPos = ballX + 200 * Math.Sin(((myTime / period) * 2f * Math.PI));
+            greenPos = ballX + 200 * Math.Sin(((myTime / period) * 2f * Math.PI) + (Math.PI / 2));
+            bluePos = ballX + 200 * Math.Sin(((myTime / period) * 2f * Math.PI) + (Math.PI));
+            blackPos = ballX + 200 * Math.Sin(((myTime / period) * 2f * Math.PI) - (Math.PI / 2));
 
             // The vertical bob uses real time over a 3000 ms cycle, so the balls keep bobbing
             // while the ring is stopped.
-            float height = 3000f;
-            int yTime = time;
+            float bobPeriod = 3000f;
 
             //Vert Positions
-            redVert = ballY + 50 * Math.Sin(((yTime / height) * 2f * Math.PI) + (Math.PI / 2));
-            greenVert = ballY + 50 * Math.Sin(((yTime / height) * 2f * Math.PI) - (Math.PI));
-            blueVert = ballY + 50 * Math.Sin(((yTime / height) * 2f * Math.PI) + (Math.PI / 2));
-            blackVert = ballY + 50 * Math.Sin(((yTime / height) * 2f * Math.PI) + (Math.PI));
+            redVert = ballY + 50 * Math.Sin(((time / bobPeriod) * 2f * Math.PI) + (Math.PI / 2));
+            greenVert = ballY + 50 * Math.Sin(((time / bobPeriod) * 2f * Math.PI) - (Math.PI));
+            blueVert = ballY + 50 * Math.Sin(((time / bobPeriod) * 2f * Math.PI) + (Math.PI / 2));
+            blackVert = ballY + 50 * Math.Sin(((time / bobPeriod) * 2f * Math.PI) + (Math.PI));
 
             // 199 is just under the 200 px orbit radius, so a ball only changes front/back state
             // at the outer edge of its swing. Between the edges the flag keeps its last value.

@@ -48,7 +48,7 @@ namespace Spalva
 
         Vector2 FocalPoint
         {
-            get { Rectangle rect = Room.FOV; return new Vector2(rect.Location.X, Room.FOV.Location.Y); }
+            get { return new Vector2(Room.FOV.Location.X, Room.FOV.Location.Y); }
             set
             {
                 // Clamps the view's top-left so the whole view stays inside Room.Bounds; the size
@@ -268,9 +268,8 @@ namespace Spalva
             Room.Grid.Update(this, oldDim, 1);
 
 
-            Vector2 movement = new Vector2();
             // time to update the camera
-            movement = new Vector2(velocity.X, velocity.Y);     // copy the player's movement
+            Vector2 movement = new Vector2(velocity.X, velocity.Y);     // copy the player's movement
             if (ks.IsKeyDown(keymap.PanDown))
             {
                 movement.Y += PAN_SPEED;

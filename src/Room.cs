@@ -698,16 +698,16 @@ namespace Spalva
         ///</summary>
         private void cloneAll(ICollection<GameObject> s, ICollection<GameObject> t, Room r, bool toGO)
         {
-            GameObject cos;
+            GameObject clone;
             foreach (GameObject o in s)
             {
                 // Each object is cloned, so changes in the live room never reach the room's stored
                 // contents.
-                cos = o.Clone();
-                cos.AddTo(t);
+                clone = o.Clone();
+                clone.AddTo(t);
                 if (toGO)
                 {
-                    cos.AddTo(r.GameObjects);
+                    clone.AddTo(r.GameObjects);
                 }
             }
         }

@@ -76,39 +76,39 @@ namespace Spalva
             // only sort of works.  Overshoots sometimes, and rotates away from player if moving too fast
             if (followPlayer)
             {
-                float changeTotalY = Room.player.dimensions.X - dimensions.X;
-                float changeTotalX = this.dimensions.Y - Room.player.dimensions.Y;     // positive value indicates facing to the right of north
-                if (changeTotalY == 0f) changeTotalY = 0.01f;   // mathematical hack so that we don't get weirdness under division
+                float changeTotalX = Room.player.dimensions.X - dimensions.X;
+                float changeTotalY = this.dimensions.Y - Room.player.dimensions.Y;     // positive value indicates facing to the right of north
+                if (changeTotalX == 0f) changeTotalX = 0.01f;   // mathematical hack so that we don't get weirdness under division
                 // The angle is measured from the turret to the player and then mapped into the
                 // right quadrant over 0..360.
-                float increment = (float)Math.Atan(Math.Abs(changeTotalX) / Math.Abs(changeTotalY));
-                increment *= 180 / (float)Math.PI;
-                if (changeTotalY > 0)
+                float targetAngle = (float)Math.Atan(Math.Abs(changeTotalY) / Math.Abs(changeTotalX));
+                targetAngle *= 180 / (float)Math.PI;
+                if (changeTotalX > 0)
                 {
-                    if (changeTotalX <= 0)
-                        increment = 360 - increment;
+                    if (changeTotalY <= 0)
+                        targetAngle = 360 - targetAngle;
                 }
                 else
                 {
-                    if (changeTotalX > 0)
-                        increment = 180 - increment;
+                    if (changeTotalY > 0)
+                        targetAngle = 180 - targetAngle;
                     else
-                        increment = 180 + increment;
+                        targetAngle = 180 + targetAngle;
                 }
 
                 // The sign of the wrapped difference picks the shorter way round; if one step
                 // would cross the target the angle snaps onto it instead.
-                if ((currentAngle - increment + 360) % 360 > 180)
+                if ((currentAngle - targetAngle + 360) % 360 > 180)
                 {
-                    if ((currentAngle - increment + rotationSpeed + 360) % 360 < 180)
-                        currentAngle = increment;
+                    if ((currentAngle - targetAngle + rotationSpeed + 360) % 360 < 180)
+                        currentAngle = targetAngle;
                     else
                         currentAngle += rotationSpeed;
                 }
                 else
                 {
-                    if ((currentAngle - increment - rotationSpeed + 720) % 360 > 180)
-                        currentAngle = increment;
+                    if ((currentAngle - targetAngle - rotationSpeed + 720) % 360 > 180)
+                        currentAngle = targetAngle;
                     else
                         currentAngle -= rotationSpeed;
                 }

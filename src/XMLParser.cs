@@ -444,8 +444,8 @@ namespace Spalva {
                         objectString.IndexOf("</value>", objectString.IndexOf("Jump Height")) - (objectString.IndexOf("Jump Height") + "Jump Height</name>".Length + ENTITY_VALUE_SKIP)));
 
                     Player temp = new Player();
-                    Room messyRoomLocation = myLevel.GetRooms()[FindRoom(false, playerX), FindRoom(true, playerY)];
-                    temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(playerX + myLevel.GetRooms()[0, 0].Bounds.X, playerY + myLevel.GetRooms()[0, 0].Bounds.Y), pushing, jumping, standing, running, drag, playerMaxSpeed, playerJump, playerMovementSpeed, playerLevel);
+                    Room room = myLevel.GetRooms()[FindRoom(false, playerX), FindRoom(true, playerY)];
+                    temp.Initialize(room, myTargetSize, new Vector2(playerX + myLevel.GetRooms()[0, 0].Bounds.X, playerY + myLevel.GetRooms()[0, 0].Bounds.Y), pushing, jumping, standing, running, drag, playerMaxSpeed, playerJump, playerMovementSpeed, playerLevel);
                     toReturn.Add(temp);
                 }
             }
@@ -471,7 +471,7 @@ namespace Spalva {
                         turretString.IndexOf("<y>") + "<y>".Length,
                         turretString.IndexOf("</y>") - (turretString.IndexOf("<y>") + "<y>".Length)));
 
-                    Room messyRoomLocation = myLevel.GetRooms()[FindRoom(false, turretX), FindRoom(true, turretY)];
+                    Room room = myLevel.GetRooms()[FindRoom(false, turretX), FindRoom(true, turretY)];
 
                     int turretColorIndex = (turretString.IndexOf("Shot Color") + "Shot Color</name>".Length + ENTITY_VALUE_SKIP);
 
@@ -517,7 +517,7 @@ namespace Spalva {
                     //Find whether it's stationary or rotating
                     if (turretString.Contains("Stationary")) { //Stationary Turret
                         StationaryTurret turretStat = new StationaryTurret();
-                        turretStat.Initialize(messyRoomLocation, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("North"),turretString.Contains("South"),turretString.Contains("East"),turretString.Contains("West"));
+                        turretStat.Initialize(room, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("North"),turretString.Contains("South"),turretString.Contains("East"),turretString.Contains("West"));
                         allTurrets.Add(turretStat);
                     } else { //Rotating turret
                         int turretStartIndex = (turretString.IndexOf("Angle Start") + "Angle Start</name>".Length + ENTITY_VALUE_SKIP);
@@ -538,7 +538,7 @@ namespace Spalva {
                         RotatingTurret turretRot = new RotatingTurret();
                         // The end angle is the start angle plus the arc length. For example, start
                         // 90 with arc 180 sweeps to 270.
-                        turretRot.Initialize(messyRoomLocation, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("Aim at Player"), turretStartAngle, turretStartAngle + turretArcLength, turretAngleStep, false, false);
+                        turretRot.Initialize(room, rotTurret, myTargetSize, new Vector2(turretX + myLevel.GetRooms()[0, 0].Bounds.X, turretY + myLevel.GetRooms()[0, 0].Bounds.Y), turretColor, turretROFFloat, turretSpeedFloat, bullet, 5, turretString.Contains("Aim at Player"), turretStartAngle, turretStartAngle + turretArcLength, turretAngleStep, false, false);
                         allTurrets.Add(turretRot);
                     }
             }
@@ -568,7 +568,7 @@ namespace Spalva {
                     enemyString.IndexOf("<y>") + "<y>".Length,
                     enemyString.IndexOf("</y>") - (enemyString.IndexOf("<y>") + "<y>".Length)));
 
-                Room messyRoomLocation = myLevel.GetRooms()[FindRoom(false, enemyX), FindRoom(true, enemyY)];
+                Room room = myLevel.GetRooms()[FindRoom(false, enemyX), FindRoom(true, enemyY)];
 
                 int enemySpeed = Convert.ToInt32(enemyString.Substring(
                     enemyString.IndexOf("Movement Speed") + "Movement Speed</name>".Length + ENTITY_VALUE_SKIP,
@@ -637,7 +637,7 @@ namespace Spalva {
                     path.Add(new Vector2(enemyX, enemyY));
 
                     WaypointEnemy temp = new WaypointEnemy();
-                    temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, enemySpeed, enemyMaxSpeed, enemyDrag, color, path);
+                    temp.Initialize(room, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, enemySpeed, enemyMaxSpeed, enemyDrag, color, path);
                     allEnemies.Add(temp);
                 } 
                 if (enemyString.Contains("Patrolling")) {
@@ -646,7 +646,7 @@ namespace Spalva {
                     bool isRunningAway = enemyString.Contains("<value>Running Away</value>");
 
                     WalkingEnemy temp = new WalkingEnemy();
-                    temp.Initialize(messyRoomLocation, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, isChasing, isRunningAway, false, enemySpeed, enemyMaxSpeed, enemyDrag, color);
+                    temp.Initialize(room, myTargetSize, new Vector2(enemyX + myLevel.GetRooms()[0, 0].Bounds.X, enemyY + myLevel.GetRooms()[0, 0].Bounds.Y), texture, isChasing, isRunningAway, false, enemySpeed, enemyMaxSpeed, enemyDrag, color);
                     allEnemies.Add(temp);
                 }
             }
@@ -716,7 +716,7 @@ namespace Spalva {
                 texture = texture.Replace('/', '\\');
                 maskString = maskString.Replace('/', '\\');
 
-                Room messyRoomLocation = myLevel.GetRooms()[FindRoom(false, blockX), FindRoom(true, blockY)];
+                Room room = myLevel.GetRooms()[FindRoom(false, blockX), FindRoom(true, blockY)];
 
                 Texture2D[] tex = new Texture2D[3];
                 tex[0] = colored[0];
@@ -740,7 +740,7 @@ namespace Spalva {
                 ColoredBlock tempBlockMain = new ColoredBlock();
                 // Only this main block can be pushable or falling. Flags are true when the word
                 // appears anywhere in the object text.
-                tempBlockMain.Initialize(messyRoomLocation, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, objectString.Contains("Pushable"), objectString.Contains("Falling"), !objectString.Contains("Visible"));
+                tempBlockMain.Initialize(room, myTargetSize, new Vector2(blockX + myLevel.GetRooms()[0, 0].Bounds.X, blockY + myLevel.GetRooms()[0, 0].Bounds.Y), color, mask, tex, objectString.Contains("Pushable"), objectString.Contains("Falling"), !objectString.Contains("Visible"));
                 allBlocks.Add(tempBlockMain);
 
                 bool left = false;
@@ -1071,13 +1071,13 @@ namespace Spalva {
                         allPlayerTriggers.Add(playerTrigger);
                     }
                     else if (entry.Contains("<name>Remove Blocks</name>")) {
-                        int test;
+                        int newIndex;
                         if (locationP != null)
-                            test = entry.IndexOf("<name>Location</name>", entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP) + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
+                            newIndex = entry.IndexOf("<name>Location</name>", entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP) + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
                         else
-                            test = entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
+                            newIndex = entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
 
-                        int searchId = Convert.ToInt32(entry.Substring(test, entry.IndexOf("</value>", test) - test));
+                        int searchId = Convert.ToInt32(entry.Substring(newIndex, entry.IndexOf("</value>", newIndex) - newIndex));
 
                         if (searchId == -1) {
                             locationF = new ParserLocation(thePlayer.dimensions.X, thePlayer.dimensions.Y, thePlayer.dimensions.Width, thePlayer.dimensions.Height, -1, "PlayerLocation", thePlayer.Room);
@@ -1096,13 +1096,13 @@ namespace Spalva {
                         Trigger<IEffect>.AddBlockDeletionEffect(roomTrigger, new Rectangle(locationF.X, locationF.Y, locationF.WIDTH, locationF.HEIGHT), locationF.ROOM, false);
                         allRoomTriggers.Add(roomTrigger);
                     } else if (entry.Contains("<name>Remove Blocks Permanently</name>")) {
-                        int test;
+                        int newIndex;
                         if (locationP != null)
-                            test = entry.IndexOf("<name>Location</name>", entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP) + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
+                            newIndex = entry.IndexOf("<name>Location</name>", entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP) + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
                         else
-                            test = entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
+                            newIndex = entry.IndexOf("<name>Location</name>") + "<name>Location</name>".Length + TRIGGER_VALUE_SKIP;
 
-                        int searchId = Convert.ToInt32(entry.Substring(test, entry.IndexOf("</value>", test) - test));
+                        int searchId = Convert.ToInt32(entry.Substring(newIndex, entry.IndexOf("</value>", newIndex) - newIndex));
 
                         if (searchId == -1) {
                             locationF = new ParserLocation(thePlayer.dimensions.X, thePlayer.dimensions.Y, thePlayer.dimensions.Width, thePlayer.dimensions.Height, -1, "PlayerLocation", thePlayer.Room);
